@@ -107,7 +107,7 @@ namespace Configuration
 						// since fields past the second are dropped.
 						string[] pair = fileRecords[i].ToLower().Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 						if (pair != null && pair.Length > 0 && !string.IsNullOrEmpty(pair[0]))
-							records.Add(pair[0], pair.Length == 1 ? string.Empty : pair[1]);
+							records[pair[0]] = pair.Length == 1 ? string.Empty : pair[1];
 					}
 
 					return records;

@@ -56,7 +56,7 @@ namespace Configuration.Tests
 		[Fact]
 		public void GetDictionaryFromFileLowercasesAndSplits()
 		{
-			var records = ConfigurationHelper.GetDictionaryFromFile(Write("pairs.txt", "Name|Value\n\nA|B|C\r\nKey"), null);
+			var records = ConfigurationHelper.GetDictionaryFromFile(Write("pairs.txt", "Name|Value\n\nA|B|C\r\nkey|x\nKey"), null);
 			Assert.Equal(new Dictionary<string, string> { { "name", "value" }, { "a", "b" }, { "key", "" } }, records);
 		}
 
