@@ -11,7 +11,7 @@ namespace Configuration
 	/// </summary>
 	public static class ConfigurationHelper
 	{
-		#region Call to Applicaiton Settings
+		#region Call to Application Settings
 		public static string GetConnectionString(string key)
 		{
 			string connectionStringSuffix = GetValueFromAppSettings<string>("ConnectionStringSuffix", string.Empty);
